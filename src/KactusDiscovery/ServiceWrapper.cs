@@ -8,7 +8,7 @@ namespace KactusDiscovery
 
         public ServiceWrapper(string server, string port)
         {
-            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport),
                 new EndpointAddress(string.Format("net.tcp://{0}:{1}/{2}", server, port, typeof(T).Name)));
             Channel = factory.CreateChannel();
         }

@@ -27,7 +27,7 @@ namespace KactusServer
         public static ServiceHost Abrir(string puerto)
         {
             var host = new ServiceHost(typeof(ServidorKactus));
-            host.AddServiceEndpoint(typeof(IKNmProrcWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/IKNmProrcWCF");
+            host.AddServiceEndpoint(typeof(IKNmProrcWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/IKNmProrcWCF");
             host.Open();
             return host;
         }
