@@ -20,8 +20,8 @@ namespace KNmProrcBD
       object g_data_out;
       string g_Txterror;
 
-      string g_valueA;
-      string g_valueB;
+      string g_servidor;
+      string g_puerto;
 
 
       public KNmProrc(){}
@@ -29,7 +29,7 @@ namespace KNmProrcBD
       private void InicializaServer()
       {
 
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
 
                 int MyLogin = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
 
@@ -327,13 +327,13 @@ namespace KNmProrcBD
   
 
   
-    public void Set_Appserver(string valueA, string valueB)
+    public void Set_Appserver(string servidor, string puerto)
       {
        
-          g_valueA = valueA;
-          g_valueB = valueB;
+          g_servidor = servidor;
+          g_puerto = puerto;
           IKNmProrcWCF originalProxy =
-                 new KactusDiscovery.ServiceWrapper<IKNmProrcWCF>(valueA,valueB).Channel;
+                 new KactusDiscovery.ServiceWrapper<IKNmProrcWCF>(servidor,puerto).Channel;
 
 
 
