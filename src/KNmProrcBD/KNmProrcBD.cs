@@ -316,7 +316,6 @@ namespace KNmProrcBD
         catch (TimeoutException ex)
         {
             throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
-;
         }
         catch (Exception ex)
         {
@@ -332,12 +331,7 @@ namespace KNmProrcBD
        
           g_servidor = servidor;
           g_puerto = puerto;
-          IKNmProrcWCF originalProxy =
-                 new KactusDiscovery.ServiceWrapper<IKNmProrcWCF>(servidor,puerto).Channel;
-
-
-
-          com = originalProxy;
+          com = new KactusDiscovery.ServiceWrapper<IKNmProrcWCF>(servidor,puerto).Channel;
       }
 
       public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)  
@@ -528,8 +522,7 @@ namespace KNmProrcBD
         try
         {
             object[] lDataIn = (object[])pDataIN; 
-            var values = com.GenerarRMT(lDataIn);
-            return values;
+            return com.GenerarRMT(lDataIn);
         }
         catch (FaultException ex)
         {
